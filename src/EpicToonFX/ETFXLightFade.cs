@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace EpicToonFX
+{
+    public class ETFXLightFade : MonoBehaviour
+    {
+        /// <summary>
+        /// Seconds to dim the light
+        /// </summary>
+        [Header("Seconds to dim the light")]
+        public float life = 0.2f;
+
+        public bool killAfterLife = true;
+
+        private Light li;
+        private float initIntensity;
+
+        void Start()
+        {
+            if (gameObject.GetComponent<Light>())
+            {
+                li = gameObject.GetComponent<Light>();
+                initIntensity = li.intensity;
+            }
+            else
+            {
+                print("No light object found on " + gameObject.name);
+            }
+        }
+
+        void Update()
+        {
+            if (gameObject.GetComponent<Light>())
+            {
+                li.intensity -= initIntensity * (Time.deltaTime / life);
+                if (killAfterLife && li.intensity <= 0)
+                    Destroy(gameObject.GetComponent<Light>());
+            }
+        }
+    }
+}
