@@ -115,6 +115,6 @@ public class CardUI : MonoBehaviour
     }
     public void GameOver() 
 	{
-        
+        GameCenter.instance.UIFUNCTION_GameOver();
     }
 }

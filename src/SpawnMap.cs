@@ -48,12 +48,6 @@ public class SpawnMap : MonoBehaviour
     {
         BeginSpawn(this.NowLevel);
 
-        // Waits 0.3 seconds, the length of the spawn DOMove, so covering is checked with cards in
-        // their final positions.
-        GameCenter.instance.AddTimingAction(0.3f, null, () =>
-        {
-            CheckHide();
-        });
         StartCoroutine(SpawnSheep());
     }
 
@@ -155,6 +149,12 @@ public class SpawnMap : MonoBehaviour
             AllCards[AllCards.Count - 1].name = AllCards[AllCards.Count - 1].name.Replace("(Clone)", "");
             AllCardGameObject.RemoveAt(index);
         }
+        // Waits 0.3 seconds, the length of the spawn DOMove, so covering is checked with cards in
+        // their final positions.
+        GameCenter.instance.AddTimingAction(0.3f, null, () =>
+        {
+            CheckHide();
+        });
     }
 
     public void RemoveCard(卡片 card)
