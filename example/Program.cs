@@ -30,7 +30,7 @@ namespace Example
         {
             Engine.SceneBuilder = Scenes.Build;
             Engine.Begin("Level_1");
-            Engine.Wait(0.5f);
+            Engine.Wait(1f);
         }
 
         /// <summary>One command; a click or a press is followed by half a second of frames.</summary>
