@@ -28,7 +28,7 @@ namespace UnityEngine
         /// <summary>Starts over: no objects, no time, then loads the named scene.</summary>
         public static void Begin(string sceneName)
         {
-            Scene.Clear();
+            foreach (var go in Scene.ToList()) Kill(go);
             doomed.Clear();
             coroutines.Clear();
             time = 0;

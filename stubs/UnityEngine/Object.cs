@@ -22,12 +22,9 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, t => { });
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var clone = Clone(original, null, t => { t.position = position; t.rotation = rotation; });
-            return clone;
-        }
+            => Clone(original, null, t => { t.position = position; t.rotation = rotation; });
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
 
@@ -43,7 +40,9 @@ namespace UnityEngine
             var copy = CloneTree(root, map);
             copy.name = root.name + "(Clone)";
             copy.transform.SetParent(parent, false);
-            place?.Invoke(copy.transform);
+            // With no parent given, the clone stands where the original stands in the world.
+            (place ?? (t => { t.position = root.transform.position; t.rotation = root.transform.rotation; }))
+                .Invoke(copy.transform);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 foreach (var f in Serialized(pair.Key.GetType()))
                     f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
