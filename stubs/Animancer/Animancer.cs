@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Animancer
 {
-    public enum FadeMode { FixedSpeed, FixedDuration, FromStart }
+    public enum FadeMode { FromStart }
 
     [Serializable]
     public class ClipTransition
@@ -25,7 +25,7 @@ namespace Animancer
         readonly Dictionary<ClipTransition, AnimancerState> states = new Dictionary<ClipTransition, AnimancerState>();
         AnimancerState playing;
 
-        public AnimancerState Play(ClipTransition transition) => Play(transition, 0, FadeMode.FixedSpeed);
+        public AnimancerState Play(ClipTransition transition) => Play(transition, 0, FadeMode.FromStart);
 
         public AnimancerState Play(ClipTransition transition, float fadeDuration, FadeMode mode)
         {

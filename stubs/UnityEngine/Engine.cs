@@ -23,7 +23,7 @@ namespace UnityEngine
 
         /// <summary>Builds the objects of the named scene; an unknown name leaves the scene empty.</summary>
         public static Action<string> SceneBuilder;
-        public static string ActiveScene { get; private set; } = "";
+        internal static string ActiveScene = "";
 
         /// <summary>Starts over: no objects, no time, then loads the named scene.</summary>
         public static void Begin(string sceneName)
@@ -48,8 +48,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, coroutines, animators and tweens, then the end of the frame.</summary>
         public static void Step()
         {
-            var rate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-            Time.deltaTime = Time.timeScale / rate;
+            Time.deltaTime = Time.timeScale / Rate;
             time += Time.deltaTime;
             frame++;
             foreach (var b in Live()) if (!b.started) { b.started = true; Call(b, "Start"); }
@@ -62,9 +61,10 @@ namespace UnityEngine
 
         public static void Wait(float seconds)
         {
-            var rate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-            for (int i = 0; i < Math.Round(seconds * rate) && !quit; i++) Step();
+            for (int i = 0; i < Math.Round(seconds * Rate) && !quit; i++) Step();
         }
+
+        static int Rate => Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
 
         /// <summary>Runs an input handler (a button's call) inside a frame, then ends that frame.</summary>
         public static void Run(Action handler)

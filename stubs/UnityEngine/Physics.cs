@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         internal virtual bool Bounds(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
     }
 
@@ -33,8 +32,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -44,7 +41,7 @@ namespace UnityEngine
             foreach (var go in Engine.Scene.ToList())
                 if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
                     foreach (var c in go.components.OfType<Collider>())
-                        if (c.enabled && c.Bounds(out var min, out var max))
+                        if (c.Bounds(out var min, out var max))
                             yield return (c, min, max);
         }
 
@@ -70,7 +67,7 @@ namespace UnityEngine
                 // A collider that holds the origin is not hit.
                 if (miss || inside || near >= best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = c, distance = near, point = origin + d * near };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }
