@@ -37,8 +37,7 @@ namespace DG.Tweening
                 t.apply(Eased(t.ease, k));
                 if (k < 1) continue;
                 running.Remove(t);
-                try { t.onComplete?.Invoke(); }
-                catch (Exception e) { Debug.Log("exception: " + e.Message); }
+                if (t.onComplete != null) Engine.Guard(() => t.onComplete());
             }
         }
 

@@ -25,12 +25,9 @@ namespace UnityEngine
         public static Action<string> SceneBuilder;
         internal static string ActiveScene = "";
 
-        /// <summary>Starts over: no objects, no time, then loads the named scene.</summary>
+        /// <summary>Starts over: time from 0, then loads the named scene (which destroys the old one).</summary>
         public static void Begin(string sceneName)
         {
-            foreach (var go in Scene.ToList()) Kill(go);
-            doomed.Clear();
-            coroutines.Clear();
             time = 0;
             Time.timeScale = 1;
             Application.targetFrameRate = -1;
@@ -69,9 +66,15 @@ namespace UnityEngine
         /// <summary>Runs an input handler (a button's call) inside a frame, then ends that frame.</summary>
         public static void Run(Action handler)
         {
-            try { handler(); }
-            catch (Exception e) { Debug.Log("exception: " + (e.InnerException ?? e).Message); }
+            Guard(handler);
             EndOfFrame();
+        }
+
+        // As in Unity, an exception in a script's callback is logged and the frame goes on.
+        internal static void Guard(Action callback)
+        {
+            try { callback(); }
+            catch (Exception e) { Debug.Log("exception: " + (e is TargetInvocationException ? e.InnerException : e).Message); }
         }
 
         /// <summary>A mouse press and release at a world point: the nearest collider under it gets both.</summary>
@@ -87,9 +90,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called.</summary>
         public static bool Quit => quit;
 
+        // Checked again as each is reached, since a callback may disable or deactivate a later one.
         internal static IEnumerable<T> FindAll<T>() where T : Behaviour =>
-            Scene.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToList()).OfType<T>()
-                .Where(b => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy);
+            Object.FindObjectsOfType<T>().Where(b => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy);
 
         static IEnumerable<MonoBehaviour> Live() => FindAll<MonoBehaviour>();
 
@@ -97,8 +100,7 @@ namespace UnityEngine
         {
             var m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                 null, arg == null ? Type.EmptyTypes : new[] { arg.GetType() }, null);
-            try { m?.Invoke(b, arg == null ? null : new[] { arg }); }
-            catch (TargetInvocationException e) { Debug.Log("exception: " + e.InnerException.Message); }
+            if (m != null) Guard(() => m.Invoke(b, arg == null ? null : new[] { arg }));
         }
 
         internal static void Awaken(GameObject go)
@@ -171,9 +173,8 @@ namespace UnityEngine
             if (!owner || !owner.gameObject.activeInHierarchy) { Engine.Stop(this); return; }
             if (Engine.frame == steppedFrame || Engine.time < resumeAt - 1e-6) return;
             steppedFrame = Engine.frame;
-            bool more;
-            try { more = routine.MoveNext(); }
-            catch (Exception e) { Debug.Log("exception: " + e.Message); more = false; }
+            bool more = false;
+            Engine.Guard(() => more = routine.MoveNext());
             if (!more) { Engine.Stop(this); return; }
             resumeAt = routine.Current is WaitForSeconds w ? Engine.time + w.seconds : double.MinValue;
         }

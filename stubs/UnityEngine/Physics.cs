@@ -18,8 +18,7 @@ namespace UnityEngine
 
         internal override bool Bounds(out Vector3 min, out Vector3 max)
         {
-            var scale = transform.localScale;
-            for (var t = transform.parent; t != null; t = t.parent) scale = Vector3.Scale(t.localScale, scale);
+            var scale = transform.lossyScale;
             var c = transform.position + Vector3.Scale(scale, center);
             var half = Vector3.Scale(scale, size) / 2;
             half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
