@@ -58,7 +58,7 @@ public class CardUI : MonoBehaviour
                 int u = 1;
                 for (int i = 0; i < cards.Count; i++)
                 {
-                    if (cards[i].M_gameobjct.name.Contains(VARIABLE.Key)&&u<=3) 
+                    if (cards[i].M_gameobjct.activeSelf&&cards[i].M_gameobjct.name==VARIABLE.Key&&u<=3) 
                     {
                         cards[i].M_gameobjct.SetActive(false);
                         cards[i].M_Transfrom.SetParent(null);

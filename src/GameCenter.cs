@@ -201,9 +201,10 @@ public class GameCenter : MonoBehaviour
         {
             // The setter sets this cooldown to 0.5 seconds ahead, and only the setter does. After
             // half a second with no kill, the combo therefore drops by one every frame until it
-            // reaches 0.
+            // reaches 0, and then the thresholds start over.
             if (Time.time >= MomentKillTimeReduceCD)
                 momentkill = Mathf.Clamp(momentkill - 1, 0, 100);
+            if (momentkill == 0) MomentKillAdd = 0;
         }
         // Runs every unpaused frame once the slowdown is over, forcing timeScale back to 1.
         // Time.time is scaled, so a Lagframe(0.2, 0.2) slowdown lasts about one real second.
@@ -303,6 +304,7 @@ public class GameCenter : MonoBehaviour
     public void UIFUNCTION_Continue()
     {
         Time.timeScale = 1;
+        Pause = false;
     }
     public void UIFUNCTION_Complete()
     {

@@ -19,7 +19,7 @@ public class GetPos : MonoBehaviour
 
             if (T.GetChild(i).gameObject.activeSelf)
             {
-                writerline += $"new ATile{{\nOffsetPos = new Vector3({T.GetChild(i).position.x}f,{T.GetChild(i).position.y}f,{T.GetChild(i).position.z}f),\n";
+                writerline += System.FormattableString.Invariant($"new ATile{{\nOffsetPos = new Vector3({T.GetChild(i).position.x}f,{T.GetChild(i).position.y}f,{T.GetChild(i).position.z}f),\n");
                 writerline += "},\n";
             }
 

@@ -99,7 +99,7 @@ public class Sheep : MonoBehaviour
             }
             foreach (var COLLLL in colliders)
             {
-                if (COLLLL.gameObject != gameObject)
+                if (COLLLL.gameObject != gameObject && !run && m_gameobject.activeSelf)
                 {
                     GameCenter.instance.spawnmap.ReduceASheep(this);
                     m_gameobject.SetActive(false);
@@ -198,7 +198,7 @@ public class Sheep : MonoBehaviour
         var mouseray = MyTools.CreateOffsetRaycast3D(new Vector3(target.x, target.y, -5), Vector3.forward, 200, 1 << 6);
         if (mouseray.collider != null )
         {
-            m_transform.DOScale(m_transform.localScale *1.2f, 0.385f);
+            m_transform.DOScale(new Vector3(Mathf.Sign(m_transform.localScale.x) * MyTools.GetAbs(Beforelocal.x), Beforelocal.y, Beforelocal.z) *1.2f, 0.385f);
         }
     }
     private void OnMouseUp()
@@ -209,7 +209,7 @@ public class Sheep : MonoBehaviour
             var mouseray = MyTools.CreateOffsetRaycast3D(new Vector3(target.x, target.y, -5), Vector3.forward, 200, 1 << 6);
             if (mouseray.collider != null && mouseray.collider.gameObject == m_gameobject)
             {
-                m_transform.DOScale(new Vector3(Mathf.Sign(m_transform.position.x) * Beforelocal.x, Beforelocal.y, Beforelocal.z), 0.385f);
+                m_transform.DOScale(new Vector3(Mathf.Sign(m_transform.localScale.x) * MyTools.GetAbs(Beforelocal.x), Beforelocal.y, Beforelocal.z), 0.385f);
                 DarkTonic.MasterAudio.MasterAudio.PlaySound("羊叫");
                 ClickCount++;
                 if (ClickCount >= 1)

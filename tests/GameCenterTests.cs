@@ -23,6 +23,10 @@ public class GameCenterTests
         Press("UIFUNCTION_Pause");
         Press("UIFUNCTION_Continue");
         Assert.Equal(1, Time.timeScale);
+        // Continued, a combo's slowdown still ends.
+        GameCenter.instance.MomentKill = 3;
+        Engine.Wait(0.6f);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -160,9 +164,8 @@ public class GameCenterTests
         Assert.Equal(1, Time.timeScale);
         Engine.Wait(0.5f);
         Assert.Equal(0, center.MomentKill);
+        // A new streak slows time at three again.
         center.MomentKill = 3;
-        Assert.Equal(1, Time.timeScale);
-        center.MomentKill = 6;
         Assert.Equal(0.2f, Time.timeScale);
 
         center.UI_F_AddPlayerCount();

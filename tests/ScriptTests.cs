@@ -1,6 +1,7 @@
 // The smaller scripts: named animations, layout capture, effects and the bar's mini card (jobs 14 to 17).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Animancer;
@@ -42,10 +43,12 @@ public class ScriptTests
     public void GetPosAppendsItsActiveChildrensPositions()
     {
         Play.Start();
-        var home = Environment.CurrentDirectory;
+        var (home, culture) = (Environment.CurrentDirectory, CultureInfo.CurrentCulture);
         var dir = Directory.CreateTempSubdirectory().FullName;
         Directory.CreateDirectory(Path.Combine(dir, "Assets/Prefab"));
         Environment.CurrentDirectory = dir;
+        // A locale with decimal commas still writes C# literals.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             var layout = new GameObject("Layout");
@@ -61,7 +64,7 @@ public class ScriptTests
             Assert.Equal("new List<ATile>(){\nnew ATile{\nOffsetPos = new Vector3(1.5f,0.25f,-3f),\n},\n"
                 + "new ATile{\nOffsetPos = new Vector3(-3f,0.25f,-3f),\n},\n},", File.ReadAllText("Assets/Prefab/MapType.cs"));
         }
-        finally { Environment.CurrentDirectory = home; }
+        finally { Environment.CurrentDirectory = home; CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
