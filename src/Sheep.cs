@@ -85,8 +85,8 @@ public class Sheep : MonoBehaviour
 		{
             m_transform.localScale = new Vector3(MyTools.GetAbs(m_transform.localScale.x), m_transform.localScale.y, m_transform.localScale.z);
         }
-        var KILLAction = GameCenter.instance.AddTimingAction(Random.Range(2, 7), null,null);
-        KILLAction.action = delegate 
+        var timer = GameCenter.instance.AddTimingAction(Random.Range(2, 7), null,null);
+        timer.action = delegate 
         {
             Collider[] colliders =Physics.OverlapSphere(m_transform.position + JugdeAreaOffset, JugdeArea, 1 << 6);
             if (Vector2.SqrMagnitude(aimpos - new Vector2(m_transform.position.x, m_transform.position.y)) < 0.25f)
@@ -95,34 +95,34 @@ public class Sheep : MonoBehaviour
                 {
                     Gesture = false;
                 }
-                KILLAction.DurationTime = 0;
+                timer.DurationTime = 0;
             }
-            foreach (var COLLLL in colliders)
+            foreach (var collider in colliders)
             {
-                if (COLLLL.gameObject != gameObject && !run && m_gameobject.activeSelf)
+                if (collider.gameObject != gameObject && !run && m_gameobject.activeSelf)
                 {
                     GameCenter.instance.spawnmap.ReduceASheep(this);
                     m_gameobject.SetActive(false);
-                    KILLAction.DurationTime = 0;
+                    timer.DurationTime = 0;
                     if (run==false)
                     {
                         Gesture = false;
                     }
-                    var localscalee = COLLLL.transform.localScale;
-                    if (m_transform.localScale.y>localscalee.y)
+                    var localscale = collider.transform.localScale;
+                    if (m_transform.localScale.y>localscale.y)
                     {
-                        localscalee.x = Mathf.Sign(localscalee.x) * MyTools.GetAbs(m_transform.localScale.x);
-                        localscalee.y = m_transform.localScale.y;
-                        localscalee.z = m_transform.localScale.z;
+                        localscale.x = Mathf.Sign(localscale.x) * MyTools.GetAbs(m_transform.localScale.x);
+                        localscale.y = m_transform.localScale.y;
+                        localscale.z = m_transform.localScale.z;
                     }
 
-                    var other = COLLLL.GetComponent<Sheep>();
-                    foreach (var VARIABLE in CardName)
+                    var other = collider.GetComponent<Sheep>();
+                    foreach (var cardname in CardName)
                     {
-                          other.CardName.Add(VARIABLE);
+                          other.CardName.Add(cardname);
                     }
-                    Vector3 endlocal = new Vector3(Mathf.Sign(localscalee.x) * (MyTools.GetAbs(localscalee.x) + 0.05f), localscalee.y + 0.05f, localscalee.z + 0.05f);
-                    COLLLL.transform.DOScale(endlocal, 0.2f).SetEase(Ease.OutBounce);
+                    Vector3 endlocal = new Vector3(Mathf.Sign(localscale.x) * (MyTools.GetAbs(localscale.x) + 0.05f), localscale.y + 0.05f, localscale.z + 0.05f);
+                    collider.transform.DOScale(endlocal, 0.2f).SetEase(Ease.OutBounce);
                     other.Beforelocal = endlocal;
                    
                     GameCenter.instance.PutObject(GameCenter.instance.GetObject_Preload_Name("Clouds", m_transform.position, Quaternion.identity), 1f);
@@ -131,10 +131,10 @@ public class Sheep : MonoBehaviour
             }
             if (run)
             {
-                KILLAction.DurationTime = 0;
+                timer.DurationTime = 0;
             }
         };
-        KILLAction.KillAction = delegate 
+        timer.KillAction = delegate 
         {
             if (run == false)
             {
@@ -148,8 +148,8 @@ public class Sheep : MonoBehaviour
         {
             Gesture = true;
             MyAnimator.Play("EatCard");
-           var KILLAction = GameCenter.instance.AddTimingAction(2f,null,null);
-            KILLAction.KillAction = delegate
+           var timer = GameCenter.instance.AddTimingAction(2f,null,null);
+            timer.KillAction = delegate
             {
                 if (run == false)
                 {
@@ -161,25 +161,25 @@ public class Sheep : MonoBehaviour
     public void  PUBLIC_EatCard()
     {
         Collider[] colliders = Physics.OverlapSphere(EatPos.position, EatArea, 1 << 3);
-        foreach (var COLLLL in colliders)
+        foreach (var collider in colliders)
         {
             print("eat");
-            var carddd = COLLLL.GetComponent<卡片>();
-            carddd.M_gameobject().layer = 4;
-            carddd.M_transform().DOMove(MouthPos.position, 0.6f).OnComplete(()=> 
+            var card = collider.GetComponent<卡片>();
+            card.M_gameobject().layer = 4;
+            card.M_transform().DOMove(MouthPos.position, 0.6f).OnComplete(()=> 
             {
-                carddd.M_gameobject().SetActive(false);
-                GameCenter.instance.spawnmap.RemoveCard(carddd);
+                card.M_gameobject().SetActive(false);
+                GameCenter.instance.spawnmap.RemoveCard(card);
             });
-            carddd.M_transform().DOScale(Vector3.zero,0.6f);
-            CardName.Add(carddd.M_gameobject().name);
+            card.M_transform().DOScale(Vector3.zero,0.6f);
+            CardName.Add(card.M_gameobject().name);
         }
     }
     public void AddLayer(int Add=6) 
 	{
-        foreach (var VARIABLE in AllChild)
+        foreach (var child in AllChild)
         {
-            VARIABLE.sortingOrder += Add;
+            child.sortingOrder += Add;
         }
     }
     public void PUBLIC_Step() 
@@ -236,9 +236,9 @@ public class Sheep : MonoBehaviour
     }
     private void BoomCard() 
 	{
-        foreach (var VARIABLE in CardName)
+        foreach (var cardname in CardName)
         {
-            GameCenter.instance.spawnmap.AddCard(VARIABLE, m_transform.position, m_transform.position+new Vector3(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f)));
+            GameCenter.instance.spawnmap.AddCard(cardname, m_transform.position, m_transform.position+new Vector3(Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f)));
         }
     }
 }
