@@ -36,29 +36,29 @@ public class CardUI : MonoBehaviour
     }
     public void CheckOk() 
 	{
-        foreach (var VARIABLE in cards)
+        foreach (var card in cards)
         {
-            if (VARIABLE.M_gameobjct.activeSelf==false)
+            if (card.M_gameobjct.activeSelf==false)
             {
                 continue;
             }
-            if (!GetAmount.ContainsKey(VARIABLE.M_gameobjct.name))
+            if (!GetAmount.ContainsKey(card.M_gameobjct.name))
             {
-                GetAmount.Add(VARIABLE.M_gameobjct.name, 1);
+                GetAmount.Add(card.M_gameobjct.name, 1);
             }
             else 
             {
-                GetAmount[VARIABLE.M_gameobjct.name]++;
+                GetAmount[card.M_gameobjct.name]++;
             }
         }
-        foreach (var VARIABLE in GetAmount)
+        foreach (var amount in GetAmount)
         {
-            if (VARIABLE.Value == 3)
+            if (amount.Value == 3)
             {
                 int u = 1;
                 for (int i = 0; i < cards.Count; i++)
                 {
-                    if (cards[i].M_gameobjct.activeSelf&&cards[i].M_gameobjct.name==VARIABLE.Key&&u<=3) 
+                    if (cards[i].M_gameobjct.activeSelf&&cards[i].M_gameobjct.name==amount.Key&&u<=3) 
                     {
                         cards[i].M_gameobjct.SetActive(false);
                         cards[i].M_Transfrom.SetParent(null);

@@ -148,11 +148,11 @@ public class GameCenter : MonoBehaviour
     /// <returns></returns>
     public TimeAction SearchTimingAction(TimeAction aim)
     {
-        foreach (var timion in AllTimeAction)
+        foreach (var timer in AllTimeAction)
         {
-            if (timion.Contains(aim))
+            if (timer.Contains(aim))
             {
-                return timion;
+                return timer;
             }
         }
         return null;
