@@ -35,7 +35,6 @@ public class GetPos : MonoBehaviour
     }
     public static void WriteTrainSort(string file)
     {
-        string path = Application.dataPath;
         // The path is relative to the process working directory, and the append flag adds each
         // run's output to the end of the file, so repeated runs stack multiple list literals.
         StreamWriter sw = new StreamWriter($"Assets/Prefab/MapType.cs", true);

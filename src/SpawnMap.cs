@@ -124,9 +124,8 @@ public class SpawnMap : MonoBehaviour
         // far off to the sides.
         var FirstPosType = Random.Range(0, 2);
 
-        foreach (var p in d.AllSpawnType[level])
+        foreach (var tile in d.AllSpawnType[level])
         {
-            var tile = p;
             // Takes a random card that is still left and then removes it, so each prepared card
             // lands on exactly one tile in random order.
             var index = Random.Range(0, (AllCardGameObject.Count));

@@ -196,7 +196,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static string dataPath => Environment.CurrentDirectory + "/Assets";
         public static void OpenURL(string url) => Debug.Log("url: " + url);
         public static void Quit() { Debug.Log("quit"); Engine.quit = true; }
     }
