@@ -1,4 +1,4 @@
-// The board, the bar and the tools: jobs 1 to 8 and the rules they rest on.
+// The board, the bar and the tools, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// GameCenter's buttons, timers, pool and combo: jobs 10 to 13 and the rules they rest on.
+// GameCenter's buttons, timers, pool and combo, and the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Linq;

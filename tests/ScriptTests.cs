@@ -1,4 +1,4 @@
-// The smaller scripts: named animations, layout capture, effects and the bar's mini card (jobs 14 to 17).
+// The smaller scripts: named animations, layout capture, effects and the bar's mini card.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Job 9: sheep spawn, wander, eat shown cards, merge, and spill what they ate when clicked.
+// Sheep spawn, wander, eat shown cards, merge, and spill what they ate when clicked.
 using System.Linq;
 using UnityEngine;
 using Xunit;
