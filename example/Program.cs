@@ -69,6 +69,14 @@ namespace Example
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+        /// <summary>The names of the bar's active cards, in order.</summary>
+        public static string[] Bar(CardUI cardUI)
+        {
+            var bar = cardUI.m_transfrom;
+            return Enumerable.Range(0, bar.childCount).Select(bar.GetChild).Where(t => t.gameObject.activeSelf)
+                .Select(t => t.name).ToArray();
+        }
+
         public static string Screen()
         {
             var s = new StringBuilder().AppendLine("scene: " + SceneManager.GetActiveScene().name);
@@ -80,9 +88,7 @@ namespace Example
             var center = UnityEngine.Object.FindObjectsOfType<GameCenter>().FirstOrDefault();
             if (center != null)
             {
-                var bar = center.Card_UI.m_transfrom;
-                s.AppendLine("bar:" + string.Concat(Enumerable.Range(0, bar.childCount).Select(bar.GetChild)
-                    .Where(t => t.gameObject.activeSelf).Select(t => " " + t.name)));
+                s.AppendLine("bar:" + string.Concat(Bar(center.Card_UI).Select(name => " " + name)));
                 foreach (var button in new[] { "撤回", "移出", "打乱" })
                 {
                     var color = center.GetUI(button).GetComponent<Image>().color;

@@ -24,15 +24,7 @@ static class Play
     public static Sheep[] Sheep => UnityEngine.Object.FindObjectsOfType<Sheep>();
     public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-    public static string[] Bar
-    {
-        get
-        {
-            var bar = GameCenter.instance.Card_UI.m_transfrom;
-            return Enumerable.Range(0, bar.childCount).Select(bar.GetChild).Where(t => t.gameObject.activeSelf)
-                .Select(t => t.name).ToArray();
-        }
-    }
+    public static string[] Bar => Program.Bar(GameCenter.instance.Card_UI);
 
     public static Color Button(string name) => GameCenter.instance.GetUI(name).GetComponent<Image>().color;
 
